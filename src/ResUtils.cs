@@ -414,7 +414,7 @@ namespace zws7
             }
             else
             {
-                for (int i = index; i < count; i++)
+                for (int i = index + 1; i < count; i++)
                 {
                     Array.Copy(BitConverter.GetBytes(starts[i] + padding), 0, bytes, 4 + i * 8, 4);
                 }

@@ -88,6 +88,35 @@ namespace zws7.Tests
         }
 
         [Fact]
+        public void RepacksAReplacedEntryInEachLayout()
+        {
+            byte[] longer = Packages.Data(30, 3);
+            byte[] shorter = Encoding.ASCII.GetBytes("x");
+            byte[][] entries = { Image, Model, Other };
+            var cases = new List<(byte[] package, int zipType, int index, byte[] value)>();
+            for (int index = 0; index < entries.Length; index++)
+            {
+                cases.Add((Packages.Table(entries), 1, index, longer));
+                cases.Add((Packages.Table(entries), 1, index, shorter));
+            }
+            cases.Add((Packages.Table(Image), 1, 0, longer));
+            cases.Add((Packages.Stream(Packages.Data(70000, 7)), 2, 0, Packages.Data(140000, 5)));
+            cases.Add((Packages.Stream(Packages.Table(entries)), 4, 1, longer));
+            cases.Add((Packages.Table(Image, Packages.Stream(Model), Other), 5, 1, longer));
+
+            foreach (var (package, zipType, index, value) in cases)
+            {
+                byte[] bytes = package;
+                List<byte[]> expected = Unpack(bytes, out _).Select(pk => pk.data).ToList();
+                expected[index] = value;
+
+                ResUtils.compressPackage(ref bytes, value, zipType, index);
+
+                Assert.Equal(expected, Unpack(bytes, out _).Select(pk => pk.data));
+            }
+        }
+
+        [Fact]
         public void WrapsAndUnwrapsOneZlibFile()
         {
             byte[] data = Packages.Data(5000, 11);

@@ -23,7 +23,7 @@ for (int i = 0; i < pks.Count; i++)
 if (args.Length > 4)
 {
     int index = int.Parse(args[3]);
-    ResUtils.compressPackage(ref bytes, File.ReadAllBytes(args[4]), pks[index].isZip == 5 ? 5 : zipType, index);
+    ResUtils.compressPackage(ref bytes, File.ReadAllBytes(args[4]), pks[index].isZip, index);
     File.WriteAllBytes(entry + ".bin", bytes);
 }
 return 0;

@@ -288,7 +288,7 @@ namespace zws7
             int[] sizes = new int[count];
             for (int i = 0; i < starts.Length; i++)
             {
-                // Each entry records the layout code as it stands before this entry is parsed.
+                // Each entry records the layout code as it stands when this entry is parsed.
                 int zType = zipType;
                 if (i == 0)
                 {
@@ -320,12 +320,12 @@ namespace zws7
                     }
                     else
                     {
-                        unZipFile(temp, ref pks,zType);
                         if (zipType == 2) {
                             // A chunked stream holding this table becomes layout 4, so repacking
                             // unpacks and recompresses the outer stream.
                             zipType = 4;
                         }
+                        unZipFile(temp, ref pks,zipType);
                         
                     }
                 }              

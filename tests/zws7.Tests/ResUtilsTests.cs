@@ -67,6 +67,7 @@ namespace zws7.Tests
             List<ResInfo> streamOfTable = Unpack(Packages.Stream(Packages.Table(Image, Model, Other)), out zipType);
             Assert.Equal(4, zipType);
             Assert.Equal(new[] { Image, Model, Other }, streamOfTable.Select(pk => pk.data));
+            Assert.All(streamOfTable, pk => Assert.Equal(4, pk.isZip));
 
             List<ResInfo> tableOfStream = Unpack(Packages.Table(Image, Packages.Stream(Model), Other), out zipType);
             Assert.Equal(1, zipType);

@@ -643,7 +643,9 @@ namespace zws7
             {
                 // With one chunk, the header pads to 128 and the data follows the 4-byte prefix,
                 // so byte 132 tells whether the old chunk was zlib. The new data is compressed
-                // only if it was.
+                // only if it was; raw data is stored with no prefix, as UncompressNormalPackage
+                // reads it.
+                int prefix = 4;
                 if (bytes[132] == 0x78)
                 {
                     zipBytes = LGlib.Zlib.Instance.ZIP(inputBytes, 9);
@@ -651,17 +653,18 @@ namespace zws7
                 else
                 {
                     zipBytes = inputBytes;
+                    prefix = 0;
                 }
                 // Example: 1000 compressed bytes plus the prefix pad to 1024, giving 1152 bytes in
                 // all.
-                int length = 128 + get80size(zipBytes.Length + 4);
+                int length = 128 + get80size(zipBytes.Length + prefix);
                 output = new byte[length];
                 Array.Copy(bytes, 0,output, 0, 4);
                 Array.Copy(BitConverter.GetBytes(1), 0, output, 4, 4);
                 Array.Copy(BitConverter.GetBytes(fileSize), 0, output, 8, 4);
-                Array.Copy(BitConverter.GetBytes(zipBytes.Length + 4), 0, output, 12, 4);
-                Array.Copy(BitConverter.GetBytes(zipBytes.Length), 0, output, 128, 4);
-                Array.Copy(zipBytes, 0, output, 132, zipBytes.Length);
+                Array.Copy(BitConverter.GetBytes(zipBytes.Length + prefix), 0, output, 12, 4);
+                Array.Copy(BitConverter.GetBytes(zipBytes.Length), 0, output, 128, prefix);
+                Array.Copy(zipBytes, 0, output, 128 + prefix, zipBytes.Length);
             }
             else
             {

@@ -26,21 +26,23 @@ namespace zws7.Tests
         }
 
         /// <summary>
-        /// Chunked stream of 64 KiB zlib chunks, each behind its length and padded to 128.
+        /// Chunked stream of 64 KiB chunks, padded to 128: zlib chunks behind their length, or
+        /// raw chunks with no length.
         /// </summary>
-        public static byte[] Stream(byte[] data)
+        public static byte[] Stream(byte[] data, bool zlib = true)
         {
             const int chunkSize = 0x10000;
-            List<byte[]> chunks = data.Chunk(chunkSize).Select(chunk => LGlib.Zlib.Instance.ZIP(chunk, 9)).ToList();
+            int prefix = zlib ? 4 : 0;
+            List<byte[]> chunks = data.Chunk(chunkSize).Select(chunk => zlib ? LGlib.Zlib.Instance.ZIP(chunk, 9) : chunk).ToList();
             List<byte> output = new List<byte>();
             output.AddRange(BitConverter.GetBytes(chunkSize));
             output.AddRange(BitConverter.GetBytes(chunks.Count));
             output.AddRange(BitConverter.GetBytes(data.Length));
-            chunks.ForEach(chunk => output.AddRange(BitConverter.GetBytes(chunk.Length + 4)));
+            chunks.ForEach(chunk => output.AddRange(BitConverter.GetBytes(chunk.Length + prefix)));
             foreach (byte[] chunk in chunks)
             {
                 Pad(output);
-                output.AddRange(BitConverter.GetBytes(chunk.Length));
+                output.AddRange(BitConverter.GetBytes(chunk.Length).Take(prefix));
                 output.AddRange(chunk);
             }
             Pad(output);

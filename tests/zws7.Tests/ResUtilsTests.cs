@@ -102,6 +102,7 @@ namespace zws7.Tests
             }
             cases.Add((Packages.Table(Image), 1, 0, longer));
             cases.Add((Packages.Stream(Packages.Data(70000, 7)), 2, 0, Packages.Data(140000, 5)));
+            cases.Add((Packages.Stream(Other, false), 2, 0, longer));
             cases.Add((Packages.Stream(Packages.Table(entries)), 4, 1, longer));
             cases.Add((Packages.Table(Image, Packages.Stream(Model), Other), 5, 1, longer));
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Text;
 
 
@@ -179,8 +178,6 @@ namespace zws7
         /// <param name="index"></param>
         public static void compressPackage(ref byte[] bytes,byte[] package,int zipType,int index)
         {
-            int dataType = checkType(bytes);
-            List<ResInfo> pks = new List<ResInfo>();
             // zipType selects the layout to rebuild, not the type detected from the bytes.
             if (zipType == 1)
             {
@@ -360,14 +357,12 @@ namespace zws7
                 sizes[i] = BitConverter.ToInt32(bytes, 8 + i * 8);
                 if (sizes[i] > 1024 * 1024 * 16 || starts[i] <= 0 || sizes[i] < 0 || starts[i] > bytes.Length || sizes[i] > bytes.Length - starts[i])
                 {
-                    byte[] empty = new byte[0];
-                    temp = empty;
+                    temp = new byte[0];
                 }
                 else
                 {   
-                    byte[] empty = new byte[sizes[i]];
-                    Array.Copy(bytes, starts[i], empty, 0, sizes[i]);
-                    temp = empty;                  
+                    temp = new byte[sizes[i]];
+                    Array.Copy(bytes, starts[i], temp, 0, sizes[i]);
                     
                 }
                 if (i == index)
@@ -466,11 +461,9 @@ namespace zws7
             byte[] newBytes = new byte[size];
             uint pos = count * 4 + 12;
             pos = get80size(pos);
-            uint filesize = BitConverter.ToUInt32(bytes, 8);
             uint[] starts = new uint[count];
             uint[] sizes = new uint[count];
             uint[] zipSizes = new uint[count];
-            ResInfo pk = new ResInfo();
             //列出文件包中总共包含了几个图包
             int index = 0;
             for (int i = 0; i < count; i++)
@@ -505,22 +498,22 @@ namespace zws7
                         return;
                     }
                     zipBytes = new byte[sizes[i] - 4];
-                    Array.Copy(bytes, (long)(starts[i] + 4), zipBytes, 0, (long)zipBytes.Length);
+                    Array.Copy(bytes, starts[i] + 4, zipBytes, 0, zipBytes.Length);
                     if (count == 1)
                     {
                         // A single chunk may unpack to the whole total size; with several chunks,
                         // each unpacks to at most the chunk size.
-                        zipBytes = LGlib.Zlib.Instance.unZIP2(zipBytes, (uint)size);
+                        zipBytes = LGlib.Zlib.Instance.unZIP2(zipBytes, size);
                     }
                     else
                     {
-                        zipBytes = LGlib.Zlib.Instance.unZIP2(zipBytes, (uint)mSize);
+                        zipBytes = LGlib.Zlib.Instance.unZIP2(zipBytes, mSize);
                     }
                 }
                 else
                 {
                     zipBytes = new byte[sizes[i]];
-                    Array.Copy(bytes, (long)starts[i], zipBytes, 0, (long)zipBytes.Length);
+                    Array.Copy(bytes, starts[i], zipBytes, 0, zipBytes.Length);
                 }
                 // Unpacked output past the declared total stops with no entries.
                 if (zipBytes.Length > newBytes.Length - index)
@@ -568,11 +561,9 @@ namespace zws7
             byte[] newBytes = new byte[size];
             uint pos = count * 4 + 12;
             pos = get80size(pos);
-            uint filesize = BitConverter.ToUInt32(bytes, 8);
             uint[] starts = new uint[count];
             uint[] sizes = new uint[count];
             uint[] zipSizes = new uint[count];
-            ResInfo pk = new ResInfo();
             //列出文件包中总共包含了几个图包
             int index = 0;
             for (int i = 0; i < count; i++)
@@ -600,20 +591,20 @@ namespace zws7
                         return bytes;
                     }
                     zipBytes = new byte[sizes[i] - 4];
-                    Array.Copy(bytes, (long)(starts[i] + 4), zipBytes, 0, (long)zipBytes.Length);
+                    Array.Copy(bytes, starts[i] + 4, zipBytes, 0, zipBytes.Length);
                     if (count == 1)
                     {
-                        zipBytes = LGlib.Zlib.Instance.unZIP2(zipBytes, (uint)size);
+                        zipBytes = LGlib.Zlib.Instance.unZIP2(zipBytes, size);
                     }
                     else
                     {
-                        zipBytes = LGlib.Zlib.Instance.unZIP2(zipBytes, (uint)mSize);
+                        zipBytes = LGlib.Zlib.Instance.unZIP2(zipBytes, mSize);
                     }
                 }
                 else
                 {
                     zipBytes = new byte[sizes[i]];
-                    Array.Copy(bytes, (long)starts[i], zipBytes, 0, (long)zipBytes.Length);
+                    Array.Copy(bytes, starts[i], zipBytes, 0, zipBytes.Length);
                 }
                 if (zipBytes.Length > newBytes.Length - index)
                 {
@@ -633,8 +624,6 @@ namespace zws7
             int mSize = BitConverter.ToInt32(bytes, 0);
             uint count = BitConverter.ToUInt32(bytes, 4);
             uint size = BitConverter.ToUInt32(bytes, 8);
-            uint pos = count * 4 + 12;
-            pos = get80size(pos);
             int fileSize = inputBytes.Length;
             byte[] output = null;
             byte[] zipBytes = null;

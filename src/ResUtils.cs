@@ -123,19 +123,19 @@ namespace zws7
         {
             // baseStr must hold the entry number before the first '_' and the BIN suffix after it.
             // Without a '_' the split leaves one part, and reading part 1 throws.
-            string[] filteTitle = baseStr.Split('_');
+            string[] fileTitle = baseStr.Split('_');
             if (!basePath.EndsWith("\\")) {
                 basePath += "\\";
             }
             byte[] idxBytes = LGlib.LG.Instance.readBytes(basePath + "LINKDATA.IDX");
             // IDX records are 32 bytes and entry numbers start at 1, so entry 3 begins at byte 64.
             // The BIN start is at +0 and the length at +16.
-            int offset = (int.Parse(filteTitle[0]) - 1) * 32;
+            int offset = (int.Parse(fileTitle[0]) - 1) * 32;
             int start = BitConverter.ToInt32(idxBytes, offset);
             int startPadding = BitConverter.ToInt32(idxBytes, offset + 8);
             int size = BitConverter.ToInt32(idxBytes, offset + 16);
             int sizePadding = BitConverter.ToInt32(idxBytes, offset + 24);
-            byte[] outData = LGlib.LG.Instance.readBytes(start, size,basePath + "LINKDATA" + filteTitle[1] + ".BIN");
+            byte[] outData = LGlib.LG.Instance.readBytes(start, size,basePath + "LINKDATA" + fileTitle[1] + ".BIN");
             return outData;
         }
 
@@ -307,9 +307,9 @@ namespace zws7
                 {
                     byte[] temp = new byte[sizes[i]];
                     Array.Copy(bytes, starts[i], temp, 0, sizes[i]);
-                    int per = checkType(temp);
+                    int entryType = checkType(temp);
                     //确实有文件头套文件头的情况
-                    if (per == 2 && !hasCall )
+                    if (entryType == 2 && !hasCall )
                     {
                         // hasCall stops the two parsers from nesting more than one level deep. A
                         // nested chunked stream is expanded into its own entries.
@@ -398,32 +398,32 @@ namespace zws7
                 }
                 sizes[i] = BitConverter.ToInt32(bytes, 8 + i * 8);
             }
-            // Size change, negative when the new entry is smaller. Example: old 100 and new 130
+            // Negative when the new entry is smaller. Example: old 100 and new 130
             // move later data 30 bytes right.
-            int padding = inputBytes.Length - sizes[index];
+            int sizeChange = inputBytes.Length - sizes[index];
             Array.Copy(BitConverter.GetBytes(inputBytes.Length), 0, bytes, 8 + index * 8, 4);
             if (count == 1)
             {
                 // A single entry is the last one, so only the array end moves.
-                Array.Resize(ref bytes, bytes.Length + padding);
+                Array.Resize(ref bytes, bytes.Length + sizeChange);
             }
             else
             {
                 for (int i = index + 1; i < count; i++)
                 {
-                    Array.Copy(BitConverter.GetBytes(starts[i] + padding), 0, bytes, 4 + i * 8, 4);
+                    Array.Copy(BitConverter.GetBytes(starts[i] + sizeChange), 0, bytes, 4 + i * 8, 4);
                 }
                 // When growing, enlarge first and then move the tail right. When shrinking, move
                 // the tail left first and then truncate, or the tail would be cut off before it
                 // moved. Array.Copy handles overlapping ranges within one array.
-                if (padding >= 0)
+                if (sizeChange >= 0)
                 {
                     int oldLength = bytes.Length;
-                    Array.Resize(ref bytes, oldLength + padding);
+                    Array.Resize(ref bytes, oldLength + sizeChange);
                     // The last entry has no tail to move.
                     if (index != count - 1)
                     {
-                        Array.Copy(bytes, starts[index + 1], bytes, starts[index + 1] + padding, oldLength - starts[index + 1]);
+                        Array.Copy(bytes, starts[index + 1], bytes, starts[index + 1] + sizeChange, oldLength - starts[index + 1]);
                     }
                 }
                 else
@@ -431,9 +431,9 @@ namespace zws7
                     int oldLength = bytes.Length;
                     if (index != count - 1)
                     {
-                        Array.Copy(bytes, starts[index + 1], bytes, starts[index + 1] + padding, oldLength - starts[index + 1]);
+                        Array.Copy(bytes, starts[index + 1], bytes, starts[index + 1] + sizeChange, oldLength - starts[index + 1]);
                     }
-                    Array.Resize(ref bytes, oldLength + padding);
+                    Array.Resize(ref bytes, oldLength + sizeChange);
                 }                
             }            
             Array.Copy(inputBytes, 0, bytes, starts[index], inputBytes.Length);
@@ -523,8 +523,8 @@ namespace zws7
                 Array.Copy(zipBytes, 0, newBytes, index, zipBytes.Length);
                 index += zipBytes.Length;
             }
-            int checkPoint = checkType(newBytes);
-            if (checkPoint == 1 && !hasCall)
+            int unpackedType = checkType(newBytes);
+            if (unpackedType == 1 && !hasCall)
             {
                 // An unpacked offset table is split into its own entries, but only when not
                 // already nested.
@@ -668,10 +668,10 @@ namespace zws7
                 {
                     zcount = fileSize / mSize;
                 }
-                int pos2=zcount*4+12;
-                pos2=get80size(pos2);
-                int start =pos2;
-                List<byte[]> fist = new List<byte[]>();
+                int dataStart=zcount*4+12;
+                dataStart=get80size(dataStart);
+                int outputLength =dataStart;
+                List<byte[]> chunks = new List<byte[]>();
                 for (int i = 0; i < zcount; i++)
                 {
                     byte[] input = new byte[mSize];
@@ -681,25 +681,25 @@ namespace zws7
                     }
                     Array.Copy(inputBytes, i * mSize, input, 0, input.Length);
                     input = LGlib.Zlib.Instance.ZIP(input, 9);
-                    fist.Add(input);
-                   start += get80size(input.Length + 4);
+                    chunks.Add(input);
+                   outputLength += get80size(input.Length + 4);
                 }
                 // Padding bytes stay zero because the array is new.
-                output = new byte[start];
+                output = new byte[outputLength];
 
                 Array.Copy(bytes, 0, output, 0, 4);
                 Array.Copy(BitConverter.GetBytes(zcount), 0, output, 4, 4);
                 Array.Copy(BitConverter.GetBytes(fileSize), 0, output, 8, 4);
-                int pos3 = pos2;
+                int chunkStart = dataStart;
                 for (int i = 0; i < zcount; i++)
                 {
-                    byte[] temp = fist[i];
+                    byte[] temp = chunks[i];
                     // Chunk sizes in the header include the 4-byte prefix, matching what the
                     // unpacker subtracts.
                     Array.Copy(BitConverter.GetBytes(temp.Length + 4), 0, output, 12 + i * 4, 4);
-                    Array.Copy(BitConverter.GetBytes(temp.Length), 0, output, pos3, 4);
-                    Array.Copy(temp, 0, output, pos3 + 4, temp.Length);
-                    pos3 += get80size(temp.Length + 4);
+                    Array.Copy(BitConverter.GetBytes(temp.Length), 0, output, chunkStart, 4);
+                    Array.Copy(temp, 0, output, chunkStart + 4, temp.Length);
+                    chunkStart += get80size(temp.Length + 4);
                 }
             }
             bytes = output;

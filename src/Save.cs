@@ -15,27 +15,25 @@ namespace zws7
         {
             // The native helper transforms the copied buffer in place at the same length. The
             // result is read back into a new array that replaces the caller's.
-            IntPtr test = Marshal.AllocHGlobal(data.Length);
-            Marshal.Copy(data, 0, test, data.Length);
-            SaveData_Decode(test, data.Length, type);
-            byte[] actual = new byte[data.Length];
-            Marshal.Copy(test, actual, 0, data.Length);
-            data = actual;
-            Marshal.FreeHGlobal(test);
-            test = IntPtr.Zero;
+            IntPtr buffer = Marshal.AllocHGlobal(data.Length);
+            Marshal.Copy(data, 0, buffer, data.Length);
+            SaveData_Decode(buffer, data.Length, type);
+            byte[] result = new byte[data.Length];
+            Marshal.Copy(buffer, result, 0, data.Length);
+            data = result;
+            Marshal.FreeHGlobal(buffer);
         }
 
         public static void encode(ref  byte[] data, int type)
         {
             // Same round trip as decode, through SaveData_Encode.
-            IntPtr test = Marshal.AllocHGlobal(data.Length);
-            Marshal.Copy(data, 0, test, data.Length);
-            SaveData_Encode(test, data.Length, type);
-            byte[] actual = new byte[data.Length];
-            Marshal.Copy(test, actual, 0, data.Length);
-            data = actual;
-            Marshal.FreeHGlobal(test);
-            test = IntPtr.Zero;
+            IntPtr buffer = Marshal.AllocHGlobal(data.Length);
+            Marshal.Copy(data, 0, buffer, data.Length);
+            SaveData_Encode(buffer, data.Length, type);
+            byte[] result = new byte[data.Length];
+            Marshal.Copy(buffer, result, 0, data.Length);
+            data = result;
+            Marshal.FreeHGlobal(buffer);
         }
     }
 }
